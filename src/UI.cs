@@ -471,9 +471,19 @@ public class UI : MonoBehaviour {
 
         Button craftCancelButton = GameObject.Find("CraftCancel").GetComponent<Button>();
         craftCancelButton.onClick.RemoveAllListeners();
-        // Cancel zeroes the counts without refunding their cost, so resources reserved with Plus
-        // are not returned to supply on this path.
+        // Cancel gives back to supply what Plus reserved, as Minus does, then zeroes the counts.
         craftCancelButton.onClick.AddListener(delegate() {
+            Dictionary<string, int> reserved = new Dictionary<string, int> { {"spear", spearCount},
+                                                                             {"masterspear", masterSpearCount},
+                                                                             {"basket", basketCount},
+                                                                             {"masterbasket", masterBasketCount}
+                                                                           };
+            foreach (KeyValuePair<string, int> count in reserved) {
+                foreach (KeyValuePair<ResourceType, int> cost in GameManager.data.tools[count.Key].cost) {
+                    GameManager.instance.supply[cost.Key] += cost.Value * count.Value;
+                }
+            }
+            UpdateStats();
             this.spearCount = 0;
             this.masterSpearCount = 0;
             this.basketCount = 0;
