@@ -24,6 +24,8 @@ public class GameManager : MonoBehaviour {
     public bool gameover, mammothVictory;
 
     private List<Tool> lentTools = new List<Tool>();
+    private bool dayRunning;
+    private Dictionary<ResourceType, int> supplyAtDawn;
 
     public void Awake () {
         instance = this;
@@ -69,6 +71,119 @@ public class GameManager : MonoBehaviour {
         this.ui.UpdateStats();
         this.ui.UpdateTick();
         this.ui.UpdateSettlers();
+    }
+
+    public void Update () {
+        if (this.start) {
+            this.start = false;
+            this.dayRunning = true;
+            this.supplyAtDawn = new Dictionary<ResourceType, int>(this.supply);
+            this.StartCoroutine(this.ToggleKnownPlaces(false));
+        }
+        else if (this.dayRunning && (this.next || this.autoPlay)) {
+            this.Step();
+        }
+        this.next = false;
+    }
+
+    // One tick: each living settler works its current task, which gives way to the next when done.
+    private void Step () {
+        this.tick++;
+        foreach (Settler settler in this.settlers.Values) {
+            if (settler.state == State.Dead || settler.tasks.Count == 0) continue;
+            Task task = settler.tasks[0];
+            if (this.Work(settler, task)) {
+                settler.tasks.Remove(task);
+            }
+            this.Explore(task.x, task.y);
+        }
+        this.ui.UpdateTick();
+        this.ui.UpdateStats();
+        this.ui.UpdateSettlers();
+        if (this.tick % 10 == 0) {
+            this.EndDay();
+        }
+    }
+
+    // Works one tick of the task; true when it is done.
+    private bool Work (Settler settler, Task task) {
+        Square square = this.grid[task.x, task.y];
+        switch (task.taskType) {
+            case TaskType.Gather:
+                return this.Collect(settler, task, ref square.resource);
+            case TaskType.Hunt:
+                Animal animal = square.animal;
+                if (animal == null) return true;
+                if (animal.state == State.Dead) return this.Collect(settler, task, ref animal.resource);
+                animal.hp -= this.Power(settler, task, "Attack");
+                if (animal.hp <= 0) {
+                    animal.state = State.Dead;
+                    this.ui.Log(settler.name + " killed the " + animal.name);
+                    this.mammothVictory |= animal.name == "Mammoth";
+                    return false;
+                }
+                settler.attributes["HP"] -= animal.attack;
+                this.ui.Log(settler.name + " hits the " + animal.name + " and is hurt by " + animal.attack);
+                this.CheckDeath(settler);
+                return false;
+            case TaskType.Craft:
+                int made = 0;
+                foreach (string toolName in task.craftCounts.Keys.ToList()) {
+                    while (task.craftCounts[toolName] > 0 && made < this.Power(settler, task, "Craft")) {
+                        task.craftCounts[toolName]--;
+                        this.tools[data.tools[toolName]]++;
+                        made++;
+                        this.ui.Log(settler.name + " made a " + data.tools[toolName].name);
+                    }
+                }
+                return task.craftCounts.Values.All(count => count == 0);
+            default:
+                return false;
+        }
+    }
+
+    // Moves Gather from a square's or a dead animal's resource into supply; true once none is left.
+    private bool Collect (Settler settler, Task task, ref KeyValuePair<ResourceType, int> resource) {
+        int amount = System.Math.Min(this.Power(settler, task, "Gather"), resource.Value);
+        resource = new KeyValuePair<ResourceType, int>(resource.Key, resource.Value - amount);
+        this.supply[resource.Key] += amount;
+        this.ui.Log(settler.name + " gathered " + amount + " " + resource.Key);
+        return resource.Value == 0;
+    }
+
+    // The settler's value with its task's tool.
+    private int Power (Settler settler, Task task, string attribute) {
+        return settler.GetAttribute(attribute) + (task.taskTool != null ? task.taskTool.GetAttribute(attribute) : 0);
+    }
+
+    private void CheckDeath (Settler settler) {
+        if (settler.GetAttribute("HP") + this.hpBonus > 0) return;
+        settler.state = State.Dead;
+        settler.tasks.Clear();
+        this.ui.Log(settler.name + " died");
+    }
+
+    // Every tenth tick: the day's gains, a meal for each living settler (a short one lowers
+    // hpBonus, a full one sets it back to 0), lent tools come back, and the summary shows.
+    private void EndDay () {
+        this.dayRunning = false;
+        this.resourceStatString = string.Join("\n", this.supply.Select(resource => resource.Key + " gained: " + (resource.Value - this.supplyAtDawn[resource.Key])));
+        List<Settler> living = this.settlers.Values.Where(settler => settler.state != State.Dead).ToList();
+        int needed = living.Count * data.foodPerSettler;
+        this.energyConsumed = System.Math.Min(needed, this.supply[ResourceType.Food]);
+        this.supply[ResourceType.Food] -= this.energyConsumed;
+        this.hpBonus = this.energyConsumed < needed ? this.hpBonus - 1 : 0;
+        foreach (Settler settler in living) {
+            settler.tasks.Clear();
+            this.CheckDeath(settler);
+        }
+        foreach (Tool tool in this.lentTools) {
+            this.tools[tool]++;
+        }
+        this.lentTools.Clear();
+        this.gameover = living.All(settler => settler.state == State.Dead);
+        this.ui.UpdateSettlers();
+        this.ui.ShowStats();
     }
 
     // The square and its neighbours inside the grid become known.
