@@ -728,7 +728,7 @@ public class UI : MonoBehaviour {
     public void UpdateTick () {
         // Each day is ten ticks: tick 37 shows as "Day 3", "Tick 7". The float division is
         // floored, so tick 9 is still Day 0 and tick 10 starts Day 1.
-        this.tick.text = "Day " + Mathf.FloorToInt((float) GameManager.instance.tick / 10f) + "\nTick " + (GameManager.instance.tick % 10);
+        this.tick.text = "Day " + Mathf.FloorToInt(GameManager.instance.tick / 10f) + "\nTick " + (GameManager.instance.tick % 10);
     }
 
     public void Log (string log) {
